@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// Drives the main camera from the player's object. While active it follows its target from
+/// behind and above at distance; while inactive it leaves the camera to the story's tweens.
+/// </summary>
+public class PlayerCamera : MonoBehaviour {
+	public float distance = 2f;
+	public Transform cameraTransform;
+
+	private Transform target;
+	private bool active = true;
+
+	void Awake() {
+		if(cameraTransform == null && Camera.main != null)
+			cameraTransform = Camera.main.transform;
+	}
+
+	public void setTarget(Transform newTarget) {
+		target = newTarget;
+	}
+
+	public void setActive(bool value) {
+		active = value;
+	}
+
+	void LateUpdate() {
+		if(!active || target == null || cameraTransform == null)
+			return;
+
+		cameraTransform.position = target.position - target.forward * distance + Vector3.up * (distance / 2f);
+		cameraTransform.LookAt(target);
+	}
+}
