@@ -332,14 +332,14 @@ public class Level : MonoBehaviour {
 
                         switch(Game.control)
                         {
-                            case Game.controlTypes.M_KEYBOARD:
+                            case Game.controlTypes.KEYBOARD_MOUSE:
                             if(Input.GetMouseButtonUp(0))
                             {
                                 touchdown = true;
                             }
                             break;
 
-                            case Game.controlTypes.TOUCH:
+                            case Game.controlTypes.TOUCH_SCREEN:
                             for (int i = 0; i < Input.touchCount; ++i)
                             {
                                 if (Input.GetTouch(i).phase == TouchPhase.Ended) 

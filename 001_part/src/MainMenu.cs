@@ -203,21 +203,21 @@ public class MainMenu : MonoBehaviour {
 			// The highlight is at x 674 for Spanish and 791 for English, matching the hit areas of
 			// the buttons below.
 			switch (Game.language){
-				case Game.languages.Spanish:
+				case Game.languages.SPANISH:
 				GUI.DrawTexture(new Rect(674f * wr, 644f * hr, 103f * wr, 76f * hr), gui_textures["select"] as Texture);
 				break;
-				case Game.languages.English:
+				case Game.languages.ENGLISH:
 				GUI.DrawTexture(new Rect(791f * wr, 644f * hr, 103f * wr, 76f * hr), gui_textures["select"] as Texture);
 				break;
 			}
 			// Language buttons
 			if(GUI.Button (new Rect(791f * wr, 644f * hr, 103f * wr, 76f * hr), string.Empty, btnStyle)){
 				OnGUI_Sound(clickSound);
-				Game.language = Game.languages.English;
+				Game.language = Game.languages.ENGLISH;
 			}
 			else if(GUI.Button(new Rect(674f * wr, 644f * hr, 103f * wr, 76f * hr), string.Empty, btnStyle)){
 				OnGUI_Sound(clickSound);
-				Game.language = Game.languages.Spanish;
+				Game.language = Game.languages.SPANISH;
 			}
 			
             //Go back 

@@ -132,7 +132,7 @@ public class Menu : MonoBehaviour {
 			
 			GUI.color = saved;
 	
-			if(Game.control == Game.controlTypes.MOUSE)
+			if(Game.control == Game.controlTypes.KEYBOARD_MOUSE)
 			{
 				drawJoyMousePad(1.0f);
 			}
@@ -189,7 +189,7 @@ public class Menu : MonoBehaviour {
 	
 	void check3dObjectsHit()
 	{		
-		if(Game.control == Game.controlTypes.MOUSE)
+		if(Game.control == Game.controlTypes.KEYBOARD_MOUSE)
 		{
 			if(Input.GetMouseButtonDown(0))
 			checkEnemyHittedFrom(Input.mousePosition);		

@@ -423,7 +423,7 @@ public 	float currentTextAlpha; //Animatable
 		rPauseButton = new Rect(0,0, 100 * wr, 100 * hr);
 		
 		
-		if (Game.control == Game.controlTypes.MOUSE){
+		if (Game.control == Game.controlTypes.KEYBOARD_MOUSE){
 				if (Input.GetMouseButtonDown(0)) {
 				checkObjectHittedFrom(Input.mousePosition);
 					

@@ -4,7 +4,7 @@ public class Game : MonoBehaviour
 {
 
 	// Mobile or PC
-	public enum controlTypes {KEYBOARD_MOUSE, TOUCH_SCREEN};	// Input that the game will accept
+	public enum controlTypes {KEYBOARD_MOUSE, TOUCH_SCREEN, SENSORS};	// Input that the game will accept
 	public static controlTypes control; // User's control type
 
 
