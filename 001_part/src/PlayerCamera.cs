@@ -2,13 +2,15 @@ using UnityEngine;
 
 /// <summary>
 /// Drives the main camera from the player's object. While active it follows its target from
-/// behind and above at distance; while inactive it leaves the camera to the story's tweens.
+/// behind (the way the target faced when set) and above at distance, so a turn of the target does
+/// not swing the camera; while inactive it leaves the camera to the story's tweens.
 /// </summary>
 public class PlayerCamera : MonoBehaviour {
 	public float distance = 2f;
 	public Transform cameraTransform;
 
 	private Transform target;
+	private Vector3 heading;
 	private bool active = true;
 
 	void Awake() {
@@ -18,6 +20,7 @@ public class PlayerCamera : MonoBehaviour {
 
 	public void setTarget(Transform newTarget) {
 		target = newTarget;
+		heading = newTarget.forward;
 	}
 
 	public void setActive(bool value) {
@@ -28,7 +31,7 @@ public class PlayerCamera : MonoBehaviour {
 		if(!active || target == null || cameraTransform == null)
 			return;
 
-		cameraTransform.position = target.position - target.forward * distance + Vector3.up * (distance / 2f);
+		cameraTransform.position = target.position - heading * distance + Vector3.up * (distance / 2f);
 		cameraTransform.LookAt(target);
 	}
 }
