@@ -171,7 +171,7 @@ public class DungeonTests : GameTest
 		WalkPick("SilverLamp");
 		Host.Run(2);
 		Assert.True(Host.Shows(Translator.getString("lampnote")));
-		Host.Click(500, 400);
+		Host.Click(700, 400);
 		Host.Run(1.5f);
 		Assert.True(ThePlayer.HasLamp());
 		Assert.Equal(100, ThePlayer.lamppower);
