@@ -28,15 +28,17 @@ public class DungeonTests : GameTest
 		Host.Run(5);
 	}
 
-	[Fact]
-	public void Level1_0LockGameBrickFireRunAndDoorLoadLevel1_1()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Level1_0LockGameBrickFireRunAndDoorLoadLevel1_1(bool intoTheFire)
 	{
 		Load("Level1_0", "Level1_1", () =>
 		{
 			Obj("thornStorm", 0, 0, 6);
 			Starred("FirstDoor", 0, 4);
 			Starred("brick_opener", 5, 0);
-			GameObject fire = Obj("Fire", -20, 0, -20);
+			GameObject fire = Obj("Fire", -2, 0, 2);
 			fire.AddComponent<AudioSource>();
 			Add<ParticleEmitter>("flames", -20, 0, -20, fire.transform).enabled = false;
 			Add<ParticleEmitter>("smoke", -20, 0, -20, fire.transform).enabled = false;
@@ -60,6 +62,16 @@ public class DungeonTests : GameTest
 		Host.Run(6.5f);
 		Assert.True(Host.Shows("Run from the demonic fire"));
 		Assert.True(T("Fire").GetChild(1).particleEmitter.enabled);
+		if (intoTheFire)
+		{
+			// At 60 frames a second the fire burns twice a second: dead, the level starts again.
+			Player burnt = ThePlayer;
+			WalkTo(T("Fire").position, 1);
+			Host.Run(10, 1 / 60f);
+			Assert.NotSame(burnt, ThePlayer);
+			Assert.Equal("Level1_0", Application.loadedLevelName);
+			return;
+		}
 		Host.Run(20);
 		Assert.Null(GameObject.Find("Fire"));
 		WalkPick("MobDungeonTextureA5");
