@@ -36,6 +36,22 @@ public abstract class GameTest
 		return Obj(name, x, y, z, parent).AddComponent<T>();
 	}
 
+	/// <summary>Puts the object on the layer and tag of that name, with a man-sized box collider standing on it.</summary>
+	protected static GameObject Solid(GameObject go, string layer)
+	{
+		go.tag = layer;
+		go.layer = LayerMask.NameToLayer(layer);
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.center = Vector3.up;
+		box.size = new Vector3(1, 2, 1);
+		return go;
+	}
+
+	protected static Enemy Zombie(GameObject go)
+	{
+		return Solid(go, "Enemies").AddComponent<Enemy>();
+	}
+
 	protected static Camera MainCamera()
 	{
 		GameObject camera = Obj("Main Camera", 0, 2, -5);

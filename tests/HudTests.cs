@@ -11,22 +11,13 @@ public class HudTests : GameTest
 			StoryLevel();
 			Obj("FirstDoor", 0, 0, 4);
 			Obj("ExitDoor", -6, 0, 0);
-			Zombie(0.3f, 3);
-			Zombie(0.3f, 6);
+			Zombie(Obj("zombie", 0.3f, 0, 3, GameObject.Find("Enemies").transform));
+			Zombie(Obj("zombie", 0.3f, 0, 6, GameObject.Find("Enemies").transform));
 		});
 		Scenes("Intro", "Level1_2");
 		Host.LoadFirstScene();
 		Host.Run(2.5f);
 		return GameObject.Find("Level").GetComponent<Level>();
-	}
-
-	static void Zombie(float x, float z)
-	{
-		GameObject enemy = Obj("zombie", x, 1, z, GameObject.Find("Enemies").transform);
-		enemy.tag = "Enemies";
-		enemy.layer = LayerMask.NameToLayer("Enemies");
-		enemy.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
-		enemy.AddComponent<Enemy>();
 	}
 
 	[Fact]

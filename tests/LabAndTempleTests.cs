@@ -31,13 +31,7 @@ public class LabAndTempleTests : GameTest
 
 	static void Zombie(float x, float y, float z)
 	{
-		GameObject zombie = Obj("zombie1", x, y, z, GameObject.Find("Enemies").transform);
-		zombie.tag = "Enemies";
-		zombie.layer = LayerMask.NameToLayer("Enemies");
-		BoxCollider box = zombie.AddComponent<BoxCollider>();
-		box.center = Vector3.up;
-		box.size = new Vector3(1, 2, 1);
-		zombie.AddComponent<Enemy>();
+		Zombie(Obj("zombie1", x, y, z, GameObject.Find("Enemies").transform));
 	}
 
 	static void Gun() { Obj("Gun", 0, 1, 0, GameObject.Find("Player").transform).AddComponent<Renderer>(); }

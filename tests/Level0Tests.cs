@@ -47,16 +47,6 @@ public class Level0Tests : GameTest
 		Add<Translator>(name, x, 0, z, parent).story = story;
 	}
 
-	static void Zombie(GameObject go)
-	{
-		go.tag = "Enemies";
-		go.layer = LayerMask.NameToLayer("Enemies");
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.center = new Vector3(0, 1, 0);
-		box.size = new Vector3(1, 2, 1);
-		go.AddComponent<Enemy>();
-	}
-
 	static bool ShowsStart(string text) { return Host.draws.Exists(d => d.text != null && d.text.StartsWith(text)); }
 
 	static Enemy[] Zombies { get { return GameObject.Find("Enemies").GetComponentsInChildren<Enemy>(); } }

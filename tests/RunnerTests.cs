@@ -5,12 +5,7 @@ public class RunnerTests : GameTest
 {
 	static GameObject Foe(string path, float health, float attackPower = 10, GameObject projectile = null)
 	{
-		GameObject foe = Host.NewPrefab(path);
-		foe.tag = "Enemies";
-		foe.layer = LayerMask.NameToLayer("Enemies");
-		BoxCollider box = foe.AddComponent<BoxCollider>();
-		box.center = new Vector3(0, 1, 0);
-		box.size = new Vector3(1, 2, 1);
+		GameObject foe = Solid(Host.NewPrefab(path), "Enemies");
 		foe.AddComponent<Animation>();
 		foe.AddComponent<Renderer>();
 		RunnerEnemy enemy = foe.AddComponent<RunnerEnemy>();
