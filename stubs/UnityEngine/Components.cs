@@ -110,7 +110,7 @@ namespace UnityEngine
 		public bool enabled = true, emit = true;
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, PingPong = 4 }
 
 	public class AnimationState
 	{
@@ -143,7 +143,7 @@ namespace UnityEngine
 		public void CrossFade(string name) { if (playing != name) Play(name); }
 		public bool IsPlaying(string name) { return playing == name; }
 
-		// A clip played once stops at its length; looped ones go on.
+		// A clip played once stops at its length; ping-pong ones go on.
 		internal override void Tick(float deltaTime)
 		{
 			if (playing == null) return;

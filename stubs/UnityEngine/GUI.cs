@@ -4,9 +4,9 @@ using System;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, MiddleLeft, MiddleCenter }
+	public enum TextAnchor { UpperLeft, MiddleCenter }
 
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { StretchToFill }
 
 	[Serializable]
 	public class GUIStyleState

@@ -60,9 +60,9 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, OSXWebPlayer, WindowsWebPlayer, IPhonePlayer, Android }
+	public enum RuntimePlatform { WindowsPlayer, OSXWebPlayer, WindowsWebPlayer, IPhonePlayer, Android }
 
-	public enum SystemLanguage { English, Spanish, French, German }
+	public enum SystemLanguage { English, Spanish, French }
 
 	public static class Application
 	{
