@@ -35,6 +35,12 @@ namespace UnityEngine
 			if (m != null && m.GetParameters().Length == args.Length) m.Invoke(mb, args);
 		}
 
+		// A message to every script on the object.
+		internal static void Send(GameObject go, string message, params object[] args)
+		{
+			foreach (Component c in go.components.ToArray()) if (c is MonoBehaviour mb) Call(mb, message, args);
+		}
+
 		internal static void Awake(MonoBehaviour mb)
 		{
 			if (pendingAwake != null) pendingAwake.Add(mb);
@@ -182,8 +188,8 @@ namespace UnityEngine
 					if (!(a.isTrigger || b.isTrigger) || a.gameObject == b.gameObject || !a.bounds.Intersects(b.bounds)) continue;
 					now.Add((a, b));
 					if (touching.Contains((a, b))) continue;
-					foreach (Component c in a.gameObject.components.ToArray()) if (c is MonoBehaviour mb) Call(mb, "OnTriggerEnter", b);
-					foreach (Component c in b.gameObject.components.ToArray()) if (c is MonoBehaviour mb) Call(mb, "OnTriggerEnter", a);
+					Send(a.gameObject, "OnTriggerEnter", b);
+					Send(b.gameObject, "OnTriggerEnter", a);
 				}
 			touching.Clear();
 			touching.UnionWith(now);

@@ -2,7 +2,6 @@
 // written plainly so that a game's scripts run without Unity. Not the engine itself.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -133,10 +132,7 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public void SendMessage(string methodName)
-		{
-			foreach (Component c in components.ToArray()) if (c is MonoBehaviour mb) Engine.Call(mb, methodName);
-		}
+		public void SendMessage(string methodName) { Engine.Send(this, methodName); }
 
 		public void BroadcastMessage(string methodName)
 		{
