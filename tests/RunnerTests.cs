@@ -100,7 +100,8 @@ public class RunnerTests : GameTest
 		Assert.NotNull(GameObject.Find("hitEffect1Base"));
 		Click(512, 420);
 		Assert.Equal(RunnerEnemy.RunningEnemyStates.DYING, zombie.runningEnemyState);
-		Assert.NotNull(GameObject.Find("sacredGround"));
+		Transform sacred = GameObject.Find("sacredGround").transform;
+		Vector3 rise = sacred.position + Cam.up;
 		Assert.Null(GameObject.Find("gunSparks"));
 		Game.control = Game.controlTypes.TOUCH_SCREEN;
 		Host.Touch(0, TouchPhase.Began, 512, 800);
@@ -118,6 +119,9 @@ public class RunnerTests : GameTest
 		Assert.Equal(6, Bullets());
 		Assert.False(Host.Shows("RELOAD"));
 		Assert.Null(GameObject.Find("gunSparks"));
+		// The killing shot's sacred ground rises by the camera's up from under the kill point.
+		Host.Run(4);
+		Assert.True(Vector3.Distance(rise, sacred.position) < 0.01f);
 	}
 
 	[Fact]
