@@ -15,7 +15,8 @@ public class RunnerTests : GameTest
 		return foe;
 	}
 
-	// Level2: an empty node, then one whose foes stand 6 units ahead, 2 apart, over a floor.
+	// Level2: an empty node turned 20 degrees left, then one whose foes stand 6 units ahead, 2
+	// apart, over a floor.
 	static void Level2(params GameObject[] foes)
 	{
 		Host.RegisterScene("Level2", () =>
@@ -28,6 +29,7 @@ public class RunnerTests : GameTest
 			RunnerLevel level = Add<RunnerLevel>("RunnerLevel");
 			level.initCameraPosition = new Vector3(0, 1.5f, 0);
 			RunnerNode empty = Add<RunnerNode>("Node0", 0, 1.5f, 10), node = Add<RunnerNode>("Node1", 0, 1.5f, 20);
+			empty.transform.rotation = Quaternion.Euler(0, -20, 0);
 			node.createObjects = foes;
 			node.objectsPositions = new Transform[foes.Length];
 			for (int i = 0; i < foes.Length; i++) node.objectsPositions[i] = Obj("Spot", 2 * i, 0, 26, node.transform).transform;
@@ -67,7 +69,13 @@ public class RunnerTests : GameTest
 		Level2(Foe("Zombie", 6));
 		Host.Frame();
 		Assert.Equal(1, Alpha("blackBG"), 1);
-		Until(() => Cam.position == new Vector3(0, 1.5f, 10));
+		// The camera turns the short way, never looking more than 20 degrees off north.
+		Until(() =>
+		{
+			Assert.True(Cam.forward.z > 0.93f);
+			return Cam.position == new Vector3(0, 1.5f, 10);
+		});
+		Assert.Equal(340, Cam.eulerAngles.y, 2);
 		Assert.Equal(0, Alpha("blackBG"));
 		Assert.True(Host.Shows("Go through the forest and reach the city of the lab"));
 		Transform node = GameObject.Find("Node1").transform;

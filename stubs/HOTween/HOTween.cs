@@ -155,7 +155,7 @@ namespace Holoville.HOTween
 		}
 
 		// Start values are read when the tween first runs; a relative end adds to them. Rotations
-		// are tweened through their Euler angles.
+		// are tweened through their Euler angles, to an absolute end the shorter way round each.
 		void Begin()
 		{
 			values = new List<(MemberInfo, object, object)>();
@@ -169,10 +169,14 @@ namespace Holoville.HOTween
 				{
 					from = q.eulerAngles;
 					to = end is Quaternion e ? e.eulerAngles : (relative ? (Vector3)from : Vector3.zero) + (Vector3)end;
+					Vector3 d = (Vector3)to - (Vector3)from;
+					if (!relative) to = (Vector3)from + new Vector3(Shorter(d.x), Shorter(d.y), Shorter(d.z));
 				}
 				values.Add((m, from, to));
 			}
 		}
+
+		static float Shorter(float degrees) { return degrees - 360 * (float)Math.Round(degrees / 360); }
 
 		internal override void Seek(float time, bool inverse)
 		{
