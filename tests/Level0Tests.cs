@@ -181,6 +181,9 @@ public class Level0Tests : GameTest
 		WalkTo(GameObject.Find("letter").transform.position);
 		Pick();
 		Transform zombie = Zombies[0].transform;
+		// From here the zombie's last step leaves it a hair outside its reach; it strikes all the same.
+		ThePlayer.transform.position = new Vector3(3.7f, 0, -2.3f);
+		zombie.position = new Vector3(6.5f, 0, -6.5f);
 		for (int i = 0; i < 400 && Vector3.Distance(zombie.position, ThePlayer.transform.position) > 1.01f; i++) Host.Frame();
 		// A blow each 1.5 s: nine leave 10 health.
 		Host.Run(13.8f);

@@ -48,7 +48,8 @@ public class Enemy : MonoBehaviour {
 
 		transform.rotation = Quaternion.LookRotation(toPlayer);
 
-		if(distance > reach) {
+		// The clamped step can leave it a hair outside reach through float rounding: that counts as in reach.
+		if(distance > reach + 0.001f) {
 			transform.position += toPlayer.normalized * Mathf.Clamp(chaseSpeed * Time.deltaTime, 0f, distance - reach);
 		}
 		else {
