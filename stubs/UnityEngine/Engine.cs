@@ -176,16 +176,17 @@ namespace UnityEngine
 		// OnTriggerEnter reaches both objects when a collider starts to overlap a trigger collider.
 		static void Triggers()
 		{
-			List<Collider> colliders = new List<Collider>();
+			// Each collider's bounds once a frame, not once a pair.
+			List<(Collider collider, Bounds bounds)> colliders = new List<(Collider, Bounds)>();
 			foreach (GameObject go in objects)
 				foreach (Component c in go.components)
-					if (c is Collider col && col.enabled && Live(col)) colliders.Add(col);
+					if (c is Collider col && col.enabled && Live(col)) colliders.Add((col, col.bounds));
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < colliders.Count; i++)
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
-					Collider a = colliders[i], b = colliders[j];
-					if (!(a.isTrigger || b.isTrigger) || a.gameObject == b.gameObject || !a.bounds.Intersects(b.bounds)) continue;
+					Collider a = colliders[i].collider, b = colliders[j].collider;
+					if (!(a.isTrigger || b.isTrigger) || a.gameObject == b.gameObject || !colliders[i].bounds.Intersects(colliders[j].bounds)) continue;
 					now.Add((a, b));
 					if (touching.Contains((a, b))) continue;
 					Send(a.gameObject, "OnTriggerEnter", b);
