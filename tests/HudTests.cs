@@ -83,8 +83,12 @@ public class HudTests : GameTest
 		Host.Run(2);
 		Player player = ThePlayer;
 
-		Shoot();
+		// A touch lifted over the shoot button fires once, as a click does.
+		Game.control = Game.controlTypes.TOUCH_SCREEN;
+		Host.Touch(1, TouchPhase.Ended, 868, 690);
+		Host.Frame();
 		Assert.Equal(0, player.enemiesKilled);
+		Game.control = Game.controlTypes.KEYBOARD_MOUSE;
 		Shoot();
 		Assert.Equal(1, player.enemiesKilled);
 

@@ -189,6 +189,10 @@ public class Menu : MonoBehaviour {
 	
 	void check3dObjectsHit()
 	{		
+		// A click or touch lasts the whole frame while OnGUI runs for each of its events, so it
+		// is taken at the repaint alone and hits once.
+		if(Event.current.type != EventType.Repaint)
+		return;
 		if(Game.control == Game.controlTypes.KEYBOARD_MOUSE)
 		{
 			if(Input.GetMouseButtonDown(0))
@@ -217,12 +221,15 @@ public class Menu : MonoBehaviour {
 	
 	bool checkButtonTouched(Rect rectArea,float height)
 	{	
+		// Taken at the repaint alone, as the hits are, so one release presses once.
+		if(Event.current.type != EventType.Repaint)
+		return false;
 		for(int i=0;i<Input.touchCount;i++)
 		{
 			Touch touch = Input.GetTouch(i);
 			// The joystick finger can never press pick or shoot, even when it is lifted over one
-			// of them.
-			if(touch.fingerId == tId)
+			// of them: drawJoyPad keeps it in notThisId as it lets go of the pad.
+			if(touch.fingerId == tId || touch.fingerId == notThisId)
 			{
 				continue;
 			}
@@ -247,7 +254,9 @@ public class Menu : MonoBehaviour {
 	
 	void drawJoyPad(float ar)
 	{
-		if(Input.touchCount <= 0)
+		// Touches are followed at the repaint alone, the event that the buttons' touches are
+		// taken at.
+		if(Input.touchCount <= 0 || Event.current.type != EventType.Repaint)
 		return;
 		
 		 Vector2 touch_pos = Vector2.zero;		
@@ -307,6 +316,7 @@ public class Menu : MonoBehaviour {
 				 */
 				  if(touch.phase==TouchPhase.Ended || touch.phase==TouchPhase.Canceled)
 				{
+					 notThisId = tId;
 					 tId=-1;
 					 padMoving=false;
 					 stickbg_r.x = 20;

@@ -166,8 +166,16 @@ namespace UnityEngine
 				if (go.activeInHierarchy && !go.isAsset)
 					foreach (Component c in go.components.ToArray()) c.Tick(Time.deltaTime);
 			Each("LateUpdate");
+			// As in Unity, OnGUI runs once for each of the frame's GUI events: a layout before the
+			// click, if there is one, then a layout before the repaint that draws.
 			GUI.BeginFrame();
-			Each("OnGUI");
+			foreach (EventType type in Input.GetMouseButtonDown(0)
+				? new[] { EventType.Layout, EventType.MouseDown, EventType.Layout, EventType.Repaint }
+				: new[] { EventType.Layout, EventType.Repaint })
+			{
+				Event.current = new Event { type = type };
+				Each("OnGUI");
+			}
 			foreach (Object o in destroyQueue.ToArray()) Object.DestroyImmediate(o);
 			destroyQueue.Clear();
 			Input.EndFrame();

@@ -8,6 +8,15 @@ namespace UnityEngine
 
 	public enum ScaleMode { StretchToFill }
 
+	public enum EventType { MouseDown, Repaint, Layout }
+
+	// The GUI event that OnGUI is running for.
+	public class Event
+	{
+		public static Event current;
+		public EventType type;
+	}
+
 	[Serializable]
 	public class GUIStyleState
 	{
@@ -38,8 +47,10 @@ namespace UnityEngine
 			color = Color.white;
 		}
 
+		// Only the repaint draws.
 		static void Record(string kind, Rect rect, string text, Texture texture)
 		{
+			if (Event.current.type != EventType.Repaint) return;
 			Host.draws.Add(new Host.Draw { kind = kind, rect = rect, text = text, texture = texture == null ? null : texture.name, color = color });
 		}
 
@@ -48,12 +59,12 @@ namespace UnityEngine
 		public static void DrawTexture(Rect position, Texture image) { Record("Texture", position, null, image); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { DrawTexture(position, image); }
 
-		// The first button that this frame's click lies in takes it, as Event.Use does.
+		// At the click's event, the first button that the click lies in takes it, as Event.Use does.
 		public static bool Button(Rect position, string text, GUIStyle style)
 		{
 			Record("Button", position, text, null);
 			Vector2 click = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-			if (clickUsed || !Input.GetMouseButtonDown(0) || !position.Contains(click)) return false;
+			if (clickUsed || Event.current.type != EventType.MouseDown || !position.Contains(click)) return false;
 			clickUsed = true;
 			return true;
 		}
