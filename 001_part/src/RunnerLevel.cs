@@ -274,7 +274,9 @@ public 	float currentTextAlpha; //Animatable
 		if (health < 100) {
 			
 			// Health regenerates at 2.2 per second, and the blood overlay's alpha is (100 -
-			// health)/100. For example, at health 60 the overlay is at 40% opacity.
+			// health)/100. For example, at health 60 the overlay is at 40% opacity. OnGUI runs for
+			// each GUI event of a frame, so the health is raised at the repaint alone.
+			if (Event.current.type == EventType.Repaint)
 			health = Mathf.Clamp(health + Time.deltaTime * 2.2f, 0, 100);
 							
 			 		GUI.color		= new Color(1,1,1, (100-health) / 100);
