@@ -185,6 +185,7 @@ public class DungeonTests : GameTest
 		Assert.True(Host.Shows(Translator.getString("lampnote")));
 		Host.Click(700, 400);
 		Host.Run(1.5f);
+		Assert.False(Host.draws.Exists(d => d.texture == "gold_gui"));
 		Assert.True(ThePlayer.HasLamp());
 		Assert.Equal(100, ThePlayer.lamppower);
 		Assert.Null(GameObject.Find("SilverLamp"));

@@ -199,7 +199,8 @@ public class Level : MonoBehaviour {
         }
 
         // The note appears only when a note key is set. Clicking anywhere while it shows advances
-        // the step, which also ends the timed tween waiting on it.
+        // the step; HOTween.Kill ends the timed tweens waiting on it, so that their callback cannot
+        // advance it a second time, and the gold overlay that they would fade out is cleared.
         if(currentTextFGAlpha > 0f && currentNote != string.Empty)
         {
             GUI.color = new Color(1.0f,1.0f,1.0f,currentTextFGAlpha);
@@ -210,6 +211,8 @@ public class Level : MonoBehaviour {
             
             if(GUI.Button(new Rect(0, 0, sw, sh), string.Empty, noGUIstyle))
             {
+               HOTween.Kill();
+               currentVintageBGa = 0f;
                OnGoToNextSubSequence();                            
             }
         }
