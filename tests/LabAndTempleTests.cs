@@ -142,7 +142,9 @@ public class LabAndTempleTests : GameTest
 		for (int i = 0; i < 10; i++) Shoot();
 
 		Assert.True(RunUntil(() => Host.Shows("Thanks for playing!")));
-		Assert.True(Saw("Watch out!") && Saw("Clarisse is here now") && Saw("The temple is shaking") && Saw("Yes!, it worked!"));
+		Assert.True(Saw("Watch out!") && Saw("Clarisse is here now") && Saw("The temple is shaking"));
+		// The last caption comes with the thanks, once the altar has done its work.
+		Assert.Contains(Host.draws, d => d.text != null && d.text.StartsWith("<b>Yes!, it worked!"));
 		Assert.True(RunUntil(() => Application.loadedLevelName == "Intro"));
 	}
 

@@ -234,7 +234,7 @@ public class Translator : MonoBehaviour
                         return "Clarisse is here now, I know I can save her!";
                     case Stories.LEVEL1_3_STORY_3:
                         return "The temple is shaking, what happens with these ancient technology? I have to use that with Clarisse!";
-                    case Stories.LEVEL1_3_STORY_4:
+                    case Stories.LEVEL1_3_STORY_6:
                         return "Yes!, it worked!, now, let's go out of here my love, we have a world to heal";
                     case Stories.LEVEL4_STORY_1:
                         return "Silver has left a note, the code for the door is Clara's birthday";
