@@ -77,7 +77,8 @@ public class Translator : MonoBehaviour
     {
         // Only the player's transform is cached here. The distance check reads its live position
         // on every request.
-        playerTransform = GameObject.Find("Player").transform;
+        GameObject playerObject = GameObject.Find("Player");
+        playerTransform = playerObject != null ? playerObject.transform : null;
 
         // One style per trigger, reused every frame. OnGUI only changes its font size and alpha.
         storyStyle = new GUIStyle();
@@ -423,7 +424,7 @@ public class Translator : MonoBehaviour
                     case "goBack1_1": return "Use this Silver key in the outside door";
                     case "goSilverLamp": return "Silver lamp is near!";
                     case "gotSilverLamp": return "Use the lamp with the ghosts and demons!";
-                    case "lampnote": return "You have found the lamp Soulseek! Thank the gods, it is now possible for you to arrive at the lab before the virus spreads. Touch enemies with your fingers to unleash the power of Soulseek. Note the <b> load indicator </ b>: Collect red mutant particles to absorb genetic energy, which you can reuse against monsters. Soulseek is both an offensive weapon as well as the key to solving the crisis!";
+                    case "lampnote": return "You have found the lamp Soulseek! Thank the gods, it is now possible for you to arrive at the lab before the virus spreads. Touch enemies with your fingers to unleash the power of Soulseek. Note the <b> load indicator </b>: Collect red mutant particles to absorb genetic energy, which you can reuse against monsters. Soulseek is both an offensive weapon as well as the key to solving the crisis!";
                     case "reload": return "RELOAD";
                     case "altar": return "Go to the altar";
                     case "btnPlay": return "PLAY GAME";
