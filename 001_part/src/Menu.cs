@@ -338,14 +338,14 @@ public class Menu : MonoBehaviour {
 					}
 					else
 					{
-						// Beyond that radius the knob is clamped to a box around the background,
-						// so it stays near the pad however far the finger travels.
+						// Beyond that radius the knob's centre is clamped to the background's box,
+						// centred on the pad, so it stays on the pad however far the finger travels.
 						stick_r.x = Mathf.Clamp(touch_pos.x-stick_r.width/2, 
-							stickbg_r.x-stickbg_r.width/2+stick_r.width/2,
-							stickbg_r.x+stickbg_r.width/2+stick_r.width);
+							stickbg_r.x-stick_r.width/2,
+							stickbg_r.x+stickbg_r.width-stick_r.width/2);
 						stick_r.y = Mathf.Clamp(touch_pos.y-stick_r.height/2, 
-							stickbg_r.y-stickbg_r.height/2+stick_r.height, 
-							stickbg_r.y+stickbg_r.height/2+stick_r.height/2);
+							stickbg_r.y-stick_r.height/2, 
+							stickbg_r.y+stickbg_r.height-stick_r.height/2);
 					}
 
 					if(d!=0 && padMoving == false)
@@ -439,11 +439,11 @@ public class Menu : MonoBehaviour {
 			else
 			{
 				stick_r.x = Mathf.Clamp(mouse_pos.x-stick_r.width/2, 
-					stickbg_r.x-stickbg_r.width/2+stick_r.width/2,
-					stickbg_r.x+stickbg_r.width/2+stick_r.width);
+					stickbg_r.x-stick_r.width/2,
+					stickbg_r.x+stickbg_r.width-stick_r.width/2);
 				stick_r.y = Mathf.Clamp(mouse_pos.y-stick_r.height/2, 
-					stickbg_r.y-stickbg_r.height/2+stick_r.height, 
-					stickbg_r.y+stickbg_r.height/2+stick_r.height/2);
+					stickbg_r.y-stick_r.height/2, 
+					stickbg_r.y+stickbg_r.height-stick_r.height/2);
 			}
 			if(d!=0 && padMoving == false)
 			padMoving = true;
