@@ -111,8 +111,8 @@ public class Level : MonoBehaviour {
 
         Color oldColor = GUI.color;
 
-        wr = sw / 1024.0f;
-        hr = sh / 840.0f;
+        wr = sw / Game.Width;
+        hr = sh / Game.Height;
 
  
         GUI.skin = cinematicsGUISkin;

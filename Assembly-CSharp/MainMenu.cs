@@ -125,8 +125,8 @@ public class MainMenu : MonoBehaviour {
 		h=Screen.height;
 		// Layout is designed for a 1024 x 840 screen; every rectangle is scaled by these ratios,
 		// so on 2048 x 1680 wr and hr are both 2.
-		wr=w/1024f;
-		hr=h/840f;
+		wr=w/Game.Width;
+		hr=h/Game.Height;
 
 		Color _oldcol = GUI.color;		
 		// Font size follows screen width: at 1024 wide it is 31, at 512 wide it is 15 after

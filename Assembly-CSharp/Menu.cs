@@ -93,8 +93,8 @@ public class Menu : MonoBehaviour {
 
 		// The layout is written for a 1024 by 840 screen, and every rect is scaled by these
 		// ratios; on a 2048 by 1680 screen both ratios come out as 2.
-		wr = (w / 1024);
-		hr = (h / 840);
+		wr = w / Game.Width;
+		hr = h / Game.Height;
 		
 		
 		if(paused)

@@ -219,8 +219,8 @@ public 	float currentTextAlpha; //Animatable
 		
 		// GUI layout is designed for 1024×840, and these ratios scale it to the actual screen
 		// size.
-		wr			= w / 1024;
-		hr			= h / 840;
+		wr			= w / Game.Width;
+		hr			= h / Game.Height;
 		
 		Color prevColor	= GUI.color;
 		

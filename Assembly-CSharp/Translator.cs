@@ -112,15 +112,15 @@ public class Translator : MonoBehaviour
         // triggers cost no GUI layout.
         if (storyTextAlpha > 0f)
         {
-            float scaleInWidth = Screen.width;
-            float scaleInHeight = Screen.height;
+            float screenWidth = Screen.width;
+            float screenHeight = Screen.height;
 
 
             // The layout is authored for a 1024x840 reference screen, and each axis is scaled on
             // its own. On 2048x1680 both scales are 2, so the label rect is (176, 888, 1400, 440)
             // and the font size is 54.
-            float scaleWidth = scaleInWidth/1024.0f;
-            float scaleHeight = scaleInHeight/840.0f;
+            float scaleWidth = screenWidth/Game.Width;
+            float scaleHeight = screenHeight/Game.Height;
 
             // The font follows only the vertical scale, and the cast truncates. On a
             // 600-pixel-high screen, 600/840*27 = 19.28 becomes size 19.
