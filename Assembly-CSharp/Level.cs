@@ -587,7 +587,7 @@ public class Level : MonoBehaviour {
 
                         playerCamera.setTarget(GameObject.Find("interlude").transform);
                         HOTween.To(GameObject.Find("interlude").transform, 4f, 
-                        new TweenParms().Prop("position", new Vector3(5.27f, 3.23f, 0.07f), false).Prop("rotation", (Vector3.zero), false).Ease(EaseType.EaseInOutQuart)
+                        new TweenParms().Prop("position", new Vector3(5.27f, 3.23f, 0.07f), false).Prop("rotation", Vector3.zero, false).Ease(EaseType.EaseInOutQuart)
                         .OnStepComplete(OnGoToNextSubSequence));   
 
                         backgroundEffects.clip = Resources.Load("sounds/monster_large_throaty_choke-003") as AudioClip;
@@ -618,7 +618,7 @@ public class Level : MonoBehaviour {
                         // Color takes floats in 0..1, so 255 saturates to white.
                         GameObject.Find("letter").renderer.materials[0].SetColor("_Color",new Color(255, 255, 255));
 
-                        (GameObject.Find("letter").transform.FindChild("star")).particleSystem.Stop();
+                        GameObject.Find("letter").transform.FindChild("star").particleSystem.Stop();
 
                         HOTween.To(GameObject.Find("letter").transform, 4f, 
                         new TweenParms().Prop("position", player.transform.position + new Vector3(0,1,0), false).Prop("localScale", Vector3.zero, false).Prop("rotation", Vector3.zero, false)
@@ -1048,7 +1048,7 @@ public class Level : MonoBehaviour {
 
                         // DestroyImmediate is used so that later Finds in this frame no longer see
                         // the zombie.
-                        DestroyImmediate(GameObject.Find("Zombie").gameObject);
+                        DestroyImmediate(GameObject.Find("Zombie"));
 
 
                         HOTween.To(this, 0.5f, 
@@ -1086,7 +1086,7 @@ public class Level : MonoBehaviour {
                         HOTween.To(playerCamera.cameraTransform, 6f, 
                         new TweenParms().Prop("position", player.arrow_target.position, false).Prop("rotation",player.arrow_target.rotation, false).OnComplete(OnGoToNextSubSequence));
                        
-                        (player.arrow_target as Transform).GetComponent<Translator>().OnLaunchStoryText();
+                        player.arrow_target.GetComponent<Translator>().OnLaunchStoryText();
 
 
                         GameObject.Find("SparkleParticles").particleEmitter.emit = true;
@@ -1260,7 +1260,7 @@ public class Level : MonoBehaviour {
                         break;
 
                     case 205:
-                        DestroyImmediate(GameObject.Find("Fire").gameObject);
+                        DestroyImmediate(GameObject.Find("Fire"));
 
                         setCinematicTitleAlpha(0,1f);
 
@@ -1322,7 +1322,7 @@ public class Level : MonoBehaviour {
                         break;
 
                     case 213:
-                        DestroyImmediate(GameObject.Find("lock_1_1").gameObject);
+                        DestroyImmediate(GameObject.Find("lock_1_1"));
 
                         for(int i=1; i<4;i++)
                         {
@@ -1540,7 +1540,7 @@ public class Level : MonoBehaviour {
 
                         setCinematicTitleAlpha(0,8f);
 
-                        DestroyImmediate(GameObject.Find("SilverLamp").gameObject);
+                        DestroyImmediate(GameObject.Find("SilverLamp"));
                         
                         player.activateLamp(true);
 
@@ -1554,7 +1554,7 @@ public class Level : MonoBehaviour {
 
                         DestroyImmediate(player.arrow_target.FindChild("star").gameObject);
                         
-                        HOTween.To(player.arrow_target.transform, 1.55f, 
+                        HOTween.To(player.arrow_target, 1.55f, 
                         new TweenParms().Prop("rotation",  new Vector3(0f, 75f, 0f), true));
 
                         player.arrow_target = GameObject.Find("ExitDoor").transform;
@@ -1633,7 +1633,7 @@ public class Level : MonoBehaviour {
 
         for(int i = 0; i<storiesHolder.childCount;i++)
         {
-            Transform story = storiesHolder.GetChild(i).transform;
+            Transform story = storiesHolder.GetChild(i);
             Translator storyText = story.GetComponent<Translator>();
 
             float delay = 0;
@@ -1690,7 +1690,7 @@ public class Level : MonoBehaviour {
     {
         // Expects the parms object array created at each OnStepComplete call site, with the sound
         // name in slot 0.
-        backgroundEffects.clip = Resources.Load("sounds/" + ((object[]) data.parms)[0]) as AudioClip;
+        backgroundEffects.clip = Resources.Load("sounds/" + data.parms[0]) as AudioClip;
         backgroundEffects.Play();
     }
 
@@ -1877,8 +1877,8 @@ public class Level : MonoBehaviour {
 
                 setCinematicTitleAlpha(1,1f);
 
-                ((Component)playerCamera).transform.position = new Vector3(-6.6f,1.065505f,-1.746516f);
-                    ((Component)playerCamera).transform.rotation = Quaternion.Euler(3.18f,80.05f,0);
+                playerCamera.transform.position = new Vector3(-6.6f,1.065505f,-1.746516f);
+                    playerCamera.transform.rotation = Quaternion.Euler(3.18f,80.05f,0);
 
                     levelState = LevelStates.GAME_MISSION;
 
@@ -2002,7 +2002,7 @@ public class Level : MonoBehaviour {
                     case 106:
                     case 108:
                         
-                        if(Vector3.Distance(player.arrow_target.transform.position, player.transform.position) < 3f)
+                        if(Vector3.Distance(player.arrow_target.position, player.transform.position) < 3f)
                         {
                             OnGoToNextSubSequence();
                             return;

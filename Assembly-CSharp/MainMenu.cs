@@ -57,10 +57,10 @@ public class MainMenu : MonoBehaviour {
 		Sequence s = new Sequence();
 		// A 0.1 s move puts the camera on the first node before the door sequence starts.
 		s.Append(HOTween.To(Camera.main.transform, 0.1f, 
-		                    new TweenParms().Prop("position", introNodes.GetChild(0).transform.position).Prop("rotation", introNodes.GetChild(0).transform.rotation)));
+		                    new TweenParms().Prop("position", introNodes.GetChild(0).position).Prop("rotation", introNodes.GetChild(0).rotation)));
 		// door opening
 		s.Append(HOTween.To(Camera.main.transform, 4f, 
-		                    new TweenParms().Prop("position", introNodes.GetChild(1).transform.position).Prop("rotation", introNodes.GetChild(1).transform.rotation)
+		                    new TweenParms().Prop("position", introNodes.GetChild(1).position).Prop("rotation", introNodes.GetChild(1).rotation)
 		                    .OnStepComplete(OnPlaySFX, "scifidoor")));
 		// The two door halves first scale down and then slide apart by 1.33 units each, all
 		// relative to their current values.
@@ -74,13 +74,13 @@ public class MainMenu : MonoBehaviour {
 		s.Append(HOTween.To(GameObject.Find("door_part_b").transform, 0.6f, 
 		                    new TweenParms().Prop("localPosition", new Vector3(0.0f, 1.33f, 0.0f), true).Ease(EaseType.EaseOutBounce)));
 		s.Append(HOTween.To(Camera.main.transform, 1.0f, 
-		                    new TweenParms().Prop("position", introNodes.GetChild(2).transform.position).Prop("rotation", introNodes.GetChild(2).transform.rotation)));
+		                    new TweenParms().Prop("position", introNodes.GetChild(2).position).Prop("rotation", introNodes.GetChild(2).rotation)));
 		// open skybox
 		s.Append(HOTween.To(Camera.main.transform, 1.0f, 
-		                    new TweenParms().Prop("position", introNodes.GetChild(3).transform.position).Prop("rotation", introNodes.GetChild(3).transform.rotation).Ease(EaseType.EaseInOutBack)));
+		                    new TweenParms().Prop("position", introNodes.GetChild(3).position).Prop("rotation", introNodes.GetChild(3).rotation).Ease(EaseType.EaseInOutBack)));
 		// h-flip view
 		s.Append(HOTween.To(Camera.main.transform, 0.9f, 
-		                    new TweenParms().Prop("position", introNodes.GetChild(4).transform.position).Prop("rotation", introNodes.GetChild(4).transform.rotation).Ease(EaseType.EaseInCirc)));
+		                    new TweenParms().Prop("position", introNodes.GetChild(4).position).Prop("rotation", introNodes.GetChild(4).rotation).Ease(EaseType.EaseInCirc)));
 		// Last intro step fades the red background in over 3 s; its completion hands control to
 		// the main menu through OnShowMainMenu, the same path the skip tap takes.
 		s.Append(HOTween.To(this, 3f, new TweenParms().Prop("redAlphaStart", 1).OnStepComplete(OnShowMainMenu)));

@@ -39,9 +39,9 @@ public class Menu : MonoBehaviour {
 		
 		btnPause = new GUIStyle();
 		btnsPaused = new GUIStyle ();
-		btnPause.normal.background = (Texture2D)Resources.Load<Texture2D>("GUI/btnPause");
+		btnPause.normal.background = Resources.Load<Texture2D>("GUI/btnPause");
 		
-		btnsPaused.font = (Font)Resources.Load<Font>("zero_and_zero_is");
+		btnsPaused.font = Resources.Load<Font>("zero_and_zero_is");
 		btnsPaused.normal.textColor = Color.white;
 		btnsPaused.hover.textColor = Color.yellow;		
 		
@@ -236,10 +236,9 @@ public class Menu : MonoBehaviour {
 			
 			if(touch.phase == TouchPhase.Ended)
 			{
-				Vector2 pos = touch.position;
 				// Unity touch positions have their origin at the bottom left while GUI rects use
 				// the top left, so y is flipped against the screen height before the hit test.
-				if(rectArea.Contains(new Vector2(pos.x,height -touch.position.y)))
+				if(rectArea.Contains(new Vector2(touch.position.x,height -touch.position.y)))
 				{
 					// Remembering this finger keeps the same release from also counting as a
 					// tap-to-hit on an enemy in this frame.
@@ -269,8 +268,7 @@ public class Menu : MonoBehaviour {
 				if(touch.phase!=TouchPhase.Began)
 				continue;
 						
-				Vector2 pos = touch.position;
-				touch_pos = new Vector2(pos.x, h-touch.position.y);
+				touch_pos = new Vector2(touch.position.x, h-touch.position.y);
 				
 				// A touch is centred on the pad only when the whole background fits on the left
 				// half of the screen; any other touch puts the pad at its resting place.
@@ -308,8 +306,7 @@ public class Menu : MonoBehaviour {
 				continue;
 				
 			
-				Vector2 pos = touch.position;
-				touch_pos = new Vector2(pos.x, h-touch.position.y);
+				touch_pos = new Vector2(touch.position.x, h-touch.position.y);
 				
 				/*
 				 * touch release, touch failed

@@ -121,7 +121,7 @@ public class RunnerEnemy : MonoBehaviour {
 		if(runningEnemyState != RunningEnemyStates.DYING)
 			runnerLevel.OnAttackedByEnemy ( attackPower);
 		// parms[0] is the projectile passed to OnStepComplete when it was fired.
-		DestroyImmediate ( (GameObject)((object[])data.parms)[0] );
+		DestroyImmediate ( (GameObject)data.parms[0] );
 	}
 
 	// Attacking status

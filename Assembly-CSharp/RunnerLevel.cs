@@ -1,6 +1,4 @@
 using UnityEngine;
-using System;
-using System.Runtime;
 using Holoville.HOTween;
 public class RunnerLevel : MonoBehaviour {
 
@@ -374,7 +372,7 @@ public 	float currentTextAlpha; //Animatable
 							if (enemy.OnReceiveShoot(UnityEngine.Random.Range(6,12)   , hit.point   ) ) {
 								GameObject sacred	=	(GameObject) Instantiate(Resources.Load<GameObject>("fx/sacredGround"), hit.point - new Vector3(0,1.5f,0), Quaternion.identity);
 								
-								HOTween.To((Transform)sacred.transform, 2 + UnityEngine.Random.Range(1,3), new TweenParms().Prop("position", Camera.main.transform.up, true).Ease(EaseType.EaseInCirc));
+								HOTween.To(sacred.transform, 2 + UnityEngine.Random.Range(1,3), new TweenParms().Prop("position", Camera.main.transform.up, true).Ease(EaseType.EaseInCirc));
 								
 								
 								

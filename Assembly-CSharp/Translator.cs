@@ -306,10 +306,10 @@ public class Translator : MonoBehaviour
         Sequence seq = new Sequence(new SequenceParms());
 
         // Fade in: alpha goes from its current value to 1 over 2 seconds.
-        seq.Append(HOTween.To(this, 2f, new TweenParms().Prop("storyTextAlpha", (0 + 1))));
+        seq.Append(HOTween.To(this, 2f, new TweenParms().Prop("storyTextAlpha", 1)));
         // Hold: tweening from 1 to 1 changes nothing and only uses up timeShowingStory seconds
         // before the fade-out.
-        seq.Append(HOTween.To(this, timeShowingStory, new TweenParms().Prop("storyTextAlpha", (0 + 1))));
+        seq.Append(HOTween.To(this, timeShowingStory, new TweenParms().Prop("storyTextAlpha", 1)));
         // Fade out to 0 over 2 seconds. The completion callback is attached to this last step, so
         // destruction happens only after the text is invisible.
         seq.Append(HOTween.To(this, 2f, new TweenParms().Prop("storyTextAlpha", 0).OnStepComplete(OnCompletedTextShow)));
