@@ -621,7 +621,7 @@ public class Level : MonoBehaviour {
                         GameObject.Find("letter").transform.FindChild("star").particleSystem.Stop();
 
                         HOTween.To(GameObject.Find("letter").transform, 4f, 
-                        new TweenParms().Prop("position", player.transform.position + new Vector3(0,1,0), false).Prop("localScale", Vector3.zero, false).Prop("rotation", Vector3.zero, false)
+                        new TweenParms().Prop("position", player.transform.position + Vector3.up, false).Prop("localScale", Vector3.zero, false).Prop("rotation", Vector3.zero, false)
                         .Ease(EaseType.EaseInOutElastic));  
 
                         GameObject.Find("Enemies").BroadcastMessage("OnActivateEnemy");
@@ -666,7 +666,7 @@ public class Level : MonoBehaviour {
                         new TweenParms().Prop("rotation", new Vector3(-32,0,180), false).Ease(EaseType.EaseOutQuad) ));
                         
                         s.Append(HOTween.To(GameObject.Find("silver_key").transform, 1f, 
-                        new TweenParms().Prop("position", player.transform.position + new Vector3(0,1,0), false)));
+                        new TweenParms().Prop("position", player.transform.position + Vector3.up, false)));
                         
                         s.Append(HOTween.To(GameObject.Find("silver_key").transform, 0.5f, 
                         new TweenParms().Prop("localScale", Vector3.zero, false).Ease(EaseType.EaseOutQuint)));
@@ -701,7 +701,7 @@ public class Level : MonoBehaviour {
                         Transform aKey = GameObject.Find("silver_key").transform;
 
                         aKey.localScale = Vector3.one;
-                        aKey.position = player.transform.position + new Vector3(0,1,0);
+                        aKey.position = player.transform.position + Vector3.up;
 
                         GameObject.Find("lock").transform.FindChild("star").particleSystem.Stop();
 
@@ -855,7 +855,7 @@ public class Level : MonoBehaviour {
 
 					   Sequence s3 = new Sequence(new SequenceParms());
 
-					   s3.Append(HOTween.To(player.arrow_target, 2f, new TweenParms().Prop("localScale",  new Vector3(0,0,0), false)
+					   s3.Append(HOTween.To(player.arrow_target, 2f, new TweenParms().Prop("localScale",  Vector3.zero, false)
 					   .Ease(EaseType.EaseInExpo)
 					   .OnStepComplete(OnPlaySFX, new object[1]{"doorOpen"}) ));
 
@@ -1350,7 +1350,7 @@ public class Level : MonoBehaviour {
                         new TweenParms().Prop("rotation", new Vector3(-45,0,0), true).Ease(EaseType.EaseOutQuad) ));
                         
                         s5.Append(HOTween.To(GameObject.Find("silver_key").transform, 1f, 
-                        new TweenParms().Prop("position", player.transform.position + new Vector3(0,1,0), false)));
+                        new TweenParms().Prop("position", player.transform.position + Vector3.up, false)));
                         
                         s5.Append(HOTween.To(GameObject.Find("silver_key").transform, 0.5f, 
                         new TweenParms().Prop("localScale", Vector3.zero, false).Ease(EaseType.EaseOutQuint)));
