@@ -62,14 +62,14 @@ public class Level : MonoBehaviour {
     /// Progress of the lock-the-door minigame (step 201). It grows by 0.07 per accepted pick and is
     /// reset to 0 when the player walks away.
     /// </summary>
-    private float lock_gameAlpha = 0f;
+    private float lockGameProgress = 0f;
 
     private string currentNote;
     
     /// <summary>
     /// Cooldown in seconds that stops OnPlayerWantToPick from firing more than once per second.
     /// </summary>
-    private float lastPickTime  = 0f;
+    private float pickCooldown  = 0f;
 
     // Use this for initialization
     void Start() 
@@ -177,13 +177,13 @@ public class Level : MonoBehaviour {
                 switch(subsequence)
                 {
                     case 201: //lock the door game
-                        if(lock_gameAlpha > 0f)
+                        if(lockGameProgress > 0f)
                         {
                             GUI.Label(new Rect((sw/2f) - 333 * wr, sh - 166 * hr, 333 * wr,133 * hr),Translator.getString("unlock"),noGUIstyle);
                             // The bar width and the percent label both use the clamped progress.
                             // At 0.49 the label reads 49% and the bar is 444*0.49 ≈ 218 reference
                             // pixels wide.
-                            GUI.Label(new Rect((sw/2f) - 333 * wr, sh - 100 * hr, 444 * Mathf.Clamp(lock_gameAlpha, 0f, 1f) * wr,133 * hr),((int)(100f*Mathf.Clamp(lock_gameAlpha, 0f, 1f))).ToString()+"%");   
+                            GUI.Label(new Rect((sw/2f) - 333 * wr, sh - 100 * hr, 444 * Mathf.Clamp(lockGameProgress, 0f, 1f) * wr,133 * hr),((int)(100f*Mathf.Clamp(lockGameProgress, 0f, 1f))).ToString()+"%");   
                         }
                     break;
                 }
@@ -257,9 +257,9 @@ public class Level : MonoBehaviour {
     // Update is called once per frame
     void Update() 
     {
-        if(lastPickTime > 0)
+        if(pickCooldown > 0)
         {
-            lastPickTime -= Time.deltaTime;
+            pickCooldown -= Time.deltaTime;
         }
 
         switch(levelState)
@@ -289,9 +289,9 @@ public class Level : MonoBehaviour {
                     case 201: //lock the door game
                         if(Vector3.Distance(player.arrow_target.position, player.transform.position) > 2f)
                         {
-                            if(lock_gameAlpha > 0f)
+                            if(lockGameProgress > 0f)
                             {
-                                lock_gameAlpha = 0f;
+                                lockGameProgress = 0f;
                             }
                         }
                         break;
@@ -1983,12 +1983,12 @@ public class Level : MonoBehaviour {
     public void OnPlayerWantToPick() 
     {
         // Every pick is debounced, including repeated lever toggles in the puzzle.
-        if(lastPickTime > 0f)
+        if(pickCooldown > 0f)
         {
             return;
         }
 
-        lastPickTime = 1f;
+        pickCooldown = 1f;
 
         switch(levelState)
         {
@@ -2041,10 +2041,10 @@ public class Level : MonoBehaviour {
 
                         if(Vector3.Distance(player.arrow_target.position, player.transform.position) < 2f)
                         {
-                            lock_gameAlpha += 0.07f;
+                            lockGameProgress += 0.07f;
                             
                             // Needs 13 accepted picks: 13*0.07 = 0.91 > 0.9.
-                            if(lock_gameAlpha > 0.9)
+                            if(lockGameProgress > 0.9)
                             {
                                 OnGoToNextSubSequence();
                             }
@@ -2227,24 +2227,24 @@ public class Level : MonoBehaviour {
 					break;
 
 					case 232: //art
-						Transform m_arrowTransformA;
-						Transform m_arrowTransformB;
+						Transform safeBrick;
+						Transform trapBrick;
 
 						// Which brick is safe depends on the artHelp story chosen in Level1_2's
 						// opening (4_2 with about 50% chance). Stepping near the wrong brick plays
 						// the fall and reloads the level.
 						if(GameObject.Find("artHelp").GetComponent<Translator>().story == Translator.Stories.LEVEL1_STORY_4_1)
 						{
-							m_arrowTransformA = GameObject.Find("brick3").transform;
-							m_arrowTransformB = GameObject.Find("brick4").transform;
+							safeBrick = GameObject.Find("brick3").transform;
+							trapBrick = GameObject.Find("brick4").transform;
 						}
 						else
 						{
-							m_arrowTransformA = GameObject.Find("brick4").transform;
-							m_arrowTransformB = GameObject.Find("brick3").transform;
+							safeBrick = GameObject.Find("brick4").transform;
+							trapBrick = GameObject.Find("brick3").transform;
 						}
 
-						if(Vector3.Distance(player.transform.position, m_arrowTransformB.position) < 1f) //salto a muerte!
+						if(Vector3.Distance(player.transform.position, trapBrick.position) < 1f) //salto a muerte!
 						{
 						
 							player.animation.CrossFade(player.fallDyingAnimation.name);
@@ -2260,10 +2260,10 @@ public class Level : MonoBehaviour {
 							playerCamera.setTarget(GameObject.Find("camDeadSpotPit").transform) ;
 							playerCamera.distance = 3f;	
 						
-							HOTween.To(m_arrowTransformA, 2f, 
+							HOTween.To(safeBrick, 2f, 
 							new TweenParms().Prop("position", new Vector3(0.2f,0,0), true));
 
-							HOTween.To(m_arrowTransformB, 2f, 
+							HOTween.To(trapBrick, 2f, 
 							new TweenParms().Prop("position", new Vector3(0.2f,0,0), true));
 							
 							HOTween.To(GameObject.Find("trap_floor1").transform, 1f,
@@ -2287,12 +2287,12 @@ public class Level : MonoBehaviour {
 								GameObject.Find("pitBlood").transform.GetChild(i).GetComponent<ParticleEmitter>().enabled = true;
 							}
 						}
-						else if(Vector3.Distance(player.transform.position, m_arrowTransformA.position) < 1f) 
+						else if(Vector3.Distance(player.transform.position, safeBrick.position) < 1f) 
 						{
-							HOTween.To(m_arrowTransformA, 2f, 
+							HOTween.To(safeBrick, 2f, 
 							new TweenParms().Prop("position", new Vector3(0.2f,0,0), true));
 
-							HOTween.To(m_arrowTransformB, 2f, 
+							HOTween.To(trapBrick, 2f, 
 							new TweenParms().Prop("position", new Vector3(0.2f,0,0), true));
 							
 							OnGoToNextSubSequence();
