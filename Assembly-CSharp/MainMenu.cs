@@ -290,7 +290,7 @@ public class MainMenu : MonoBehaviour {
 			
 			string[] levels = Game.LevelList();
 			int row = 0;
-			int collum = 0;
+			int column = 0;
 			for(int i = 0; i < levels.Length; i++ ){
 				// Levels are listed in order and stop at the first one with no saved value, so a
 				// level is shown only when all before it were reached.
@@ -301,13 +301,13 @@ public class MainMenu : MonoBehaviour {
 				// height below the top offset.
 				if ( i % 4 == 0){
 					row++;
-					collum = 0;
+					column = 0;
 				}
 				else
-					collum++;
+					column++;
 
 				// Button labels number levels from 1 while the array index starts at 0.
-				if(GUI.Button (new Rect(w/3 + collum * 125 * wr, 20 * hr + row * 125 * hr, 125 * wr, 125 * hr), Translator.getString("level") + " " + (i+1).ToString(), btnStyle)){
+				if(GUI.Button (new Rect(w/3 + column * 125 * wr, 20 * hr + row * 125 * hr, 125 * wr, 125 * hr), Translator.getString("level") + " " + (i+1).ToString(), btnStyle)){
 					OnGUI_Sound(clickSound);
 					Application.LoadLevel(levels[i]);
 				}

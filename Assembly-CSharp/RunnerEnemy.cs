@@ -42,7 +42,7 @@ public class RunnerEnemy : MonoBehaviour {
 		}
 	}
 
-	void Dyeing ( ) {
+	void Dying ( ) {
 		// The 1.2 s delay after Die leaves time for the death animation before the fade starts.
 		if(Time.time - deathTime > 1.2f) {
 			Renderer[] childsRenderers = transform.GetComponentsInChildren<Renderer>();
@@ -74,7 +74,7 @@ public class RunnerEnemy : MonoBehaviour {
 	void Update( ) {
 		switch(runningEnemyState) {
 			case RunningEnemyStates.DYING:
-				Dyeing ();
+				Dying ();
 				break;
 			case RunningEnemyStates.WALKING:
 				break;

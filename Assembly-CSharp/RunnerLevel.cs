@@ -62,7 +62,7 @@ public	AudioClip gotHit2sfx;
 	
 	//camera moving powaap:
 	private Vector3 zeroAc, curAc;
-	private float GetAxisV, GetAxisH;
+	private float axisV, axisH;
 	
 	private float rotated_x, rotated_y;
 	
@@ -467,45 +467,45 @@ public 	float currentTextAlpha; //Animatable
 		if (Game.control == Game.controlTypes.SENSORS) {
 			// The +0.5 offset means a device held at its starting pose still drifts the view
 			// upward at half the maximum step.
-			GetAxisV = Mathf.Clamp(curAc.y * max_vy + min_vx, -1, 1);
-			GetAxisH = Mathf.Clamp(curAc.x * max_vx, -1, 1);
+			axisV = Mathf.Clamp(curAc.y * max_vy + min_vx, -1, 1);
+			axisH = Mathf.Clamp(curAc.x * max_vx, -1, 1);
 			
 		} else {
 			
-			GetAxisV = Input.GetAxisRaw ("Vertical") * Time.deltaTime * 6;
-			GetAxisH = Input.GetAxisRaw ("Horizontal") * Time.deltaTime * 6;
+			axisV = Input.GetAxisRaw ("Vertical") * Time.deltaTime * 6;
+			axisH = Input.GetAxisRaw ("Horizontal") * Time.deltaTime * 6;
 			
 		}
 		
 		
 		
 		// Frames with no input return early, so tilting cannot occur without input.
-		if (GetAxisV == 0 && GetAxisH == 0) return;
+		if (axisV == 0 && axisH == 0) return;
 		
 		
 		
-		if (GetAxisV > 0) {
+		if (axisV > 0) {
 			// The step is trimmed so the total stays within ±12 degrees. For example, rotated_x =
 			// 11 with a step of 3 gives a trimmed step of 1.
-			if(rotated_x + GetAxisV > max_rotation_x) GetAxisV -= rotated_x + GetAxisV - max_rotation_x;
-		} else if (GetAxisV < 0) {
-			if(rotated_x + GetAxisV < -max_rotation_x) GetAxisV -= rotated_x + GetAxisV - -max_rotation_x;
+			if(rotated_x + axisV > max_rotation_x) axisV -= rotated_x + axisV - max_rotation_x;
+		} else if (axisV < 0) {
+			if(rotated_x + axisV < -max_rotation_x) axisV -= rotated_x + axisV - -max_rotation_x;
 		}
 		
-		rotated_x = Mathf.Clamp(rotated_x + GetAxisV, -max_rotation_x, max_rotation_x);
+		rotated_x = Mathf.Clamp(rotated_x + axisV, -max_rotation_x, max_rotation_x);
 		
 		
-		if (GetAxisH > 0) {
-			if(rotated_y + GetAxisH > max_rotation_y) GetAxisH -= rotated_y + GetAxisH - max_rotation_y;
-		} else if (GetAxisH < 0) {
-			if(rotated_y + GetAxisH < -max_rotation_y) GetAxisH -= rotated_y + GetAxisH - -max_rotation_y;
+		if (axisH > 0) {
+			if(rotated_y + axisH > max_rotation_y) axisH -= rotated_y + axisH - max_rotation_y;
+		} else if (axisH < 0) {
+			if(rotated_y + axisH < -max_rotation_y) axisH -= rotated_y + axisH - -max_rotation_y;
 		}
 		
-		rotated_y = Mathf.Clamp(rotated_y + GetAxisH, -max_rotation_y, max_rotation_y);		
+		rotated_y = Mathf.Clamp(rotated_y + axisH, -max_rotation_y, max_rotation_y);		
 		
 		// Only the trimmed step is applied, so the camera rotation and rotated_x/rotated_y stay in
 		// step with each other.
-		Camera.main.transform.Rotate(new Vector3(GetAxisV, GetAxisH, 0));
+		Camera.main.transform.Rotate(new Vector3(axisV, axisH, 0));
 		
 		
 	}
@@ -584,11 +584,11 @@ public 	float currentTextAlpha; //Animatable
 					
 					// objectsPositions must be at least as long as createObjects. Each marker is
 					// destroyed after use, so a node can only spawn once.
-					GameObject prefab = (GameObject)Instantiate(node.createObjects[i], node.objectsPositions[i].position, node.objectsPositions[i].rotation);
+					GameObject spawned = (GameObject)Instantiate(node.createObjects[i], node.objectsPositions[i].position, node.objectsPositions[i].rotation);
 					DestroyImmediate(node.objectsPositions[i].gameObject);
 					// Spawned objects are parented to the node so that childCount tracks which
 					// ones are still alive.
-					prefab.transform.parent = node.transform;
+					spawned.transform.parent = node.transform;
 					
 				}
 				
