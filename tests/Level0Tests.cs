@@ -77,7 +77,7 @@ public class Level0Tests : GameTest
 	}
 
 	[Theory, InlineData(false), InlineData(true)]
-	public void L0_OpeningFromBlackThroughTheDeathNoteToTheTitle(bool skip)
+	public void OpeningFromBlackThroughTheDeathNoteToTheTitle(bool skip)
 	{
 		Host.LoadFirstScene();
 		Host.Frame();
@@ -103,7 +103,7 @@ public class Level0Tests : GameTest
 	}
 
 	[Fact]
-	public void L1_MissionFromTheLetterToLevel1_0()
+	public void MissionFromTheLetterToLevel1_0()
 	{
 		ToLetter();
 		WalkTo(GameObject.Find("letter").transform.position);
@@ -149,7 +149,7 @@ public class Level0Tests : GameTest
 	[Theory]
 	[InlineData(Game.languages.ENGLISH, "<b>I dont like these blood marks at all.Not at all...</b>")]
 	[InlineData(Game.languages.SPANISH, "<b>Estas manchas de sangre no me gustan nada de nada...</b>")]
-	public void L9_CaptionShowsOnAPickInRangeWhileThePlayerIsActiveThenGoes(Game.languages language, string caption)
+	public void CaptionShowsOnAPickInRangeWhileThePlayerIsActiveThenGoes(Game.languages language, string caption)
 	{
 		Game.language = language;
 		ToLetter();
@@ -175,7 +175,7 @@ public class Level0Tests : GameTest
 	}
 
 	[Fact]
-	public void L10_EnemyBlowsReloadTheLevelAtNoHealthUnlessHealthIsRecovered()
+	public void EnemyBlowsReloadTheLevelAtNoHealthUnlessHealthIsRecovered()
 	{
 		ToLetter();
 		WalkTo(GameObject.Find("letter").transform.position);

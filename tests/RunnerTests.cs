@@ -64,7 +64,7 @@ public class RunnerTests : GameTest
 	}
 
 	[Fact]
-	public void R1_FadesInTravelsNodeToNodeClearsTheNodeThenFadesOutToTheNextLevel()
+	public void FadesInTravelsNodeToNodeClearsTheNodeThenFadesOutToTheNextLevel()
 	{
 		Level2(Foe("Zombie", 6));
 		Host.Frame();
@@ -95,7 +95,7 @@ public class RunnerTests : GameTest
 	}
 
 	[Fact]
-	public void R2_ShotsSpendSixBulletsHurtAndKillEnemiesSparkOnWallsAndReloadRefills()
+	public void ShotsSpendSixBulletsHurtAndKillEnemiesSparkOnWallsAndReloadRefills()
 	{
 		Level2(Foe("Zombie", 12));
 		Until(() => Level.runnerState == RunnerLevel.RunnerStates.PLAYING);
@@ -133,7 +133,7 @@ public class RunnerTests : GameTest
 	}
 
 	[Fact]
-	public void R3_ProjectilesAndMeleeHurtThePlayerWhoHealsAndAtZeroTheLevelRestarts()
+	public void ProjectilesAndMeleeHurtThePlayerWhoHealsAndAtZeroTheLevelRestarts()
 	{
 		Level2(Foe("Caster", 6, 10, Host.NewPrefab("Fireball")), Foe("Zombie", 100, 50));
 		Until(() => Level.runnerState == RunnerLevel.RunnerStates.PLAYING);
@@ -163,7 +163,7 @@ public class RunnerTests : GameTest
 	}
 
 	[Fact]
-	public void R4_PauseFreezesTheRunResumeGoesOnAndMainMenuLoadsIntro()
+	public void PauseFreezesTheRunResumeGoesOnAndMainMenuLoadsIntro()
 	{
 		Level2(Foe("Zombie", 12));
 		Host.Run(2.5f);
@@ -190,7 +190,7 @@ public class RunnerTests : GameTest
 	}
 
 	[Fact]
-	public void R5_ArrowKeysTurnTheCameraUpTo12DegreesEachWay()
+	public void ArrowKeysTurnTheCameraUpTo12DegreesEachWay()
 	{
 		Level2(Foe("Zombie", 12));
 		Until(() => Level.runnerState == RunnerLevel.RunnerStates.PLAYING);
