@@ -214,7 +214,7 @@ public class RunnerEnemy : MonoBehaviour {
 		// and the next attack comes a full 0.9 s later.
 		attackTimer = Mathf.Clamp ( attackTimer - attackWaitTime, 0, attackWaitTime );
 
-		// Subsctract hp
+		// Subtract hp
 		health = Mathf.Clamp ( health - damage, 0, health );
 
 		// Instantiate Bloodshot
